@@ -194,9 +194,7 @@ namespace Torlalor.LicenseConfigurationTool
                         }
                         else
                         {
-                            objLog.WriteActivityInfo(null, Resources.ProcessInput);
-                            // This throw falls into the catch just below, so the message is logged
-                            // a second time before the same exception type is rethrown.
+                            // This throw is caught below, and the failure is logged there.
                             throw new CryptographicException(Resources.ProcessInput);
                         }
                     }
@@ -237,6 +235,7 @@ namespace Torlalor.LicenseConfigurationTool
 
                     try
                     {
+                        lctModelClient = new LCTModelClient();
                         businessLogic = new UserInterfaceBusinessLogic((LCTModelWrapper.IModel)lctModelClient);
                         if (IsValidFile(Path.Combine(currentPath, Constants.HOST_EXE)))
                         {
@@ -539,6 +538,50 @@ namespace Torlalor.LicenseConfigurationTool
             }
 
             return processOutput;
+        }
+
+        /// <summary>
+        /// Checks whether a file exists.
+        /// </summary>
+        /// <param name="filePath">Full path of the file.</param>
+        /// <returns>True when the file exists.</returns>
+        private static bool IsValidFile(string filePath)
+        {
+            return File.Exists(filePath);
+        }
+
+        /// <summary>
+        /// Checks whether the Windows service the tool needs is running.
+        /// </summary>
+        /// <returns>LCM_CMD_LINE_SUCCESS when it runs, else the not-running status.</returns>
+        private static CommandLineStatusEnum CheckServiceStatus()
+        {
+            try
+            {
+                using (ServiceController serviceController = new ServiceController(Constants.SERVICE_NAME))
+                {
+                    if (ServiceControllerStatus.Running == serviceController.Status)
+                    {
+                        return CommandLineStatusEnum.LCM_CMD_LINE_SUCCESS;
+                    }
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // The service is not installed
+            }
+
+            return CommandLineStatusEnum.LCM_CMD_LINE_SERVICE_NOT_RUNNING;
+        }
+
+        /// <summary>
+        /// Hands the tool's input to the business logic.
+        /// </summary>
+        /// <param name="args">Tool command line arguments.</param>
+        /// <returns>Status that comes back from the host.</returns>
+        private static int ProcessInput(string[] args)
+        {
+            return businessLogic.ProcessInput(args);
         }
 
         #endregion method

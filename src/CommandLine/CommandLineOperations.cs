@@ -1,0 +1,9 @@
+namespace Torlalor.LicenseConfigurationTool.CommandLine
+{
+    /// <summary>
+    /// Unattended (command line) operations
+    /// </summary>
+    public class CommandLineOperations
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Torlalor.LicenseConfigurationTool.UserInterface
+{
+    /// <summary>
+    /// Unattended (command line) notifications
+    /// </summary>
+    public class UINotifications
+    {
+    }
+}
