@@ -373,7 +373,10 @@ namespace Torlalor.LicenseConfigurationTool
                                                 // skipped so no empty trailing line is added.
                                                 if (null != eventArgs.Data)
                                                 {
-                                                    outputBuffer.AppendLine(eventArgs.Data);
+                                                    lock (outputBuffer)
+                                                    {
+                                                        outputBuffer.AppendLine(eventArgs.Data);
+                                                    }
                                                 }
                                             };
                                             process.ErrorDataReceived += (sender, eventArgs) =>
@@ -381,8 +384,11 @@ namespace Torlalor.LicenseConfigurationTool
                                                 if (null != eventArgs.Data)
                                                 {
                                                     // Output and error lines are merged in arrival order
-                                                    // into one buffer.
-                                                    outputBuffer.AppendLine(eventArgs.Data);
+                                                    // into one buffer, one reader thread at a time.
+                                                    lock (outputBuffer)
+                                                    {
+                                                        outputBuffer.AppendLine(eventArgs.Data);
+                                                    }
                                                 }
                                             };
                                             // Both streams are redirected, and asynchronous
@@ -399,6 +405,10 @@ namespace Torlalor.LicenseConfigurationTool
                                             // forever.
                                             if (process.WaitForExit(600000))
                                             {
+                                                // The timed wait does not wait for the
+                                                // asynchronous readers; this wait lets them end.
+                                                process.WaitForExit();
+
                                                 // The output is filtered by the pattern before it
                                                 // reaches the log.
                                                 processOutputText = Regex.Replace(outputBuffer.ToString(), Constants.OUTPUT_FILTER_PATTERN, "");
@@ -420,7 +430,10 @@ namespace Torlalor.LicenseConfigurationTool
                                         // This runs even when Start threw, so the Process object
                                         // is always released and the buffer emptied.
                                         process.Close();
-                                        outputBuffer.Clear();
+                                        lock (outputBuffer)
+                                        {
+                                            outputBuffer.Clear();
+                                        }
                                         objLog.WriteActivityInfo(Resources.Error, Resources.ProcessClosedLog);
                                     }
 
