@@ -236,7 +236,7 @@ namespace Torlalor.LicenseConfigurationTool
                     try
                     {
                         lctModelClient = new LCTModelClient();
-                        businessLogic = new UserInterfaceBusinessLogic((LCTModelWrapper.IModel)lctModelClient);
+                        businessLogic = new UserInterfaceBusinessLogic(lctModelClient);
                         if (IsValidFile(Path.Combine(currentPath, Constants.HOST_EXE)))
                         {
                             DllImports.Start(Path.Combine(currentPath, Constants.HOST_EXE));
@@ -528,7 +528,7 @@ namespace Torlalor.LicenseConfigurationTool
                         semaphore.Close();
                     }
 
-                    if ((null != lctModelClient))
+                    if (null != lctModelClient)
                     {
                         // The client is disposed whether startup succeeded or failed.
                         lctModelClient.Dispose();
