@@ -403,7 +403,7 @@ namespace Torlalor.LicenseConfigurationTool
                                             // timeout the check process is killed, so the
                                             // agreement dialog still appears rather than waiting
                                             // forever.
-                                            if (process.WaitForExit(600000))
+                                            if (process.WaitForExit((int)timeToWait))
                                             {
                                                 // The timed wait does not wait for the
                                                 // asynchronous readers; this wait lets them end.
